@@ -33,7 +33,7 @@ public class CoinScript : MonoBehaviour {
 		}
 		tweenHandler.SetPos(posX, posY);
         tweenHandler.SetScale(0,0,0);
-        tweenHandler.SetTargetScale(1,1, 0.25f);
+        tweenHandler.SetTargetScale(1,1,1, 0.25f);
 		// Each axis gets a random sign (1 - 2r with r in [0,1]) times a distance of 20–100. For
 		// example, r = 0.9 and a distance of 50 gives an offset of -40.
 		tweenHandler.SetTargetPos(posX + (1-MathLibrary.Randomize(0,1)*2)*MathLibrary.Randomize(MIN_DELTA_X,MAX_DELTA_X), posY + (1-MathLibrary.Randomize(0,1)*2)*MathLibrary.Randomize(MIN_DELTA_Y,MAX_DELTA_Y));

@@ -2,7 +2,6 @@
 // the scripts' saved data. Parsing and writing are handed to System.Text.Json.
 using System.Collections;
 using System.Collections.Generic;
-using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace SimpleJSON

@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
-        internal bool kept;
 
         public GameObject(string name)
         {

@@ -73,20 +73,19 @@ public class GameDataScript : MonoBehaviour
 
     public delegate void HttpCallbackDelegate(WWW www);
     /// <summary>
-    /// Sends the fields as a WWWForm body, which makes WWW issue a POST, so this behaves the same
-    /// as POST.
+    /// Sends the fields as an escaped query string on the URL and no form, so WWW issues a GET.
     /// </summary>
     public WWW GET(string url, Dictionary <string,string> getVars, HttpCallbackDelegate successCallback, HttpCallbackDelegate failCallback)
     {
-        WWWForm form = new WWWForm();
+        string query = string.Empty;
         if (getVars != null)
         {
             foreach (KeyValuePair<string, string> getVar in getVars)
             {
-                form.AddField(getVar.Key, getVar.Value);
+                query += (query == string.Empty ? "?" : "&") + WWW.EscapeURL(getVar.Key) + "=" + WWW.EscapeURL(getVar.Value);
             }
         }
-        WWW www = new WWW(url, form);
+        WWW www = new WWW(url + query);
         StartCoroutine(WaitForRequest(www, successCallback, failCallback));
 
         return www;

@@ -236,11 +236,9 @@ public class MathLibraryTests
     [Fact]
     public void HexColoursBothWays()
     {
-        Color32 red = MathLibrary.HexToColor("#FF000080");
-        Assert.Equal(new Color32(255, 0, 0, 128), red);
-        Color32 green = MathLibrary.HexToColor("0x00FF00");
-        Assert.Equal(255, green.a);
-        Assert.Equal("00FF00", MathLibrary.ColorToHex(green));
+        Assert.Equal(new Color(1, 0, 0, 128 / 255f), MathLibrary.HexToColor("#FF000080"));
+        Assert.Equal(new Color(0, 1, 0, 1), MathLibrary.HexToColor("0x00FF00"));
+        Assert.Equal("00FF00", MathLibrary.ColorToHex(new Color32(0, 255, 0, 128)));
         Assert.Throws<ArgumentOutOfRangeException>(() => MathLibrary.HexToColor("FFF"));
     }
 

@@ -25,7 +25,7 @@ namespace UnityEngine
         /// <summary>The labels that OnGUI drew in the last frame.</summary>
         public static readonly List<string> labels = new List<string>();
 
-        public static double time => frames * (double)FRAME;
+        static double time => frames * (double)FRAME;
 
         /// <summary>Registers a scene builder; scenes are numbered in the order they are added.</summary>
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
@@ -133,7 +133,7 @@ namespace UnityEngine
 
         internal static void Keep(Object target)
         {
-            GameObject obj = target as GameObject ?? ((Component)target).gameObject;
+            var obj = (GameObject)target;
             if (obj.transform.parent != null || keptRoots.Contains(obj)) return;
             sceneRoots.Remove(obj);
             keptRoots.Add(obj);
@@ -141,13 +141,7 @@ namespace UnityEngine
 
         internal static void Destroy(Object target)
         {
-            if (target is Component component)
-            {
-                component.destroyed = true;
-                component.gameObject.components.Remove(component);
-                return;
-            }
-            GameObject obj = (GameObject)target;
+            var obj = (GameObject)target;
             Detach(obj);
             foreach (var (each, _) in Walk(obj, 0).ToList())
             {

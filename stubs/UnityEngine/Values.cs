@@ -36,8 +36,6 @@ namespace UnityEngine
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        public static implicit operator Color32(Color c) =>
-            new Color32((byte)Mathf.Round(c.r * 255), (byte)Mathf.Round(c.g * 255), (byte)Mathf.Round(c.b * 255), (byte)Mathf.Round(c.a * 255));
     }
 
     public struct Rect
@@ -50,6 +48,5 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) => System.Math.Abs(f);
-        public static float Round(float f) => (float)System.Math.Round(f);
     }
 }

@@ -26,14 +26,18 @@ public class TweenHandlerTests
             TweenHandler tween = Make(out GameObject obj);
             tween.transition = transition;
             tween.alphaTransition = transition;
-            tween.SetTargetScale(1.2f, 1.2f, 1.2f, 0.1f);
-            tween.SetTargetAlpha(0.3f, 0.1f);
-            tween.SetTargetPos(13.7f, -41.1f);
+            // from these values a plain interpolation ends a hair off the target
+            tween.SetPos(3, 0.7f);
+            tween.SetScale(3, 3, 3);
+            tween.SetAlpha(0.7f);
+            tween.SetTargetScale(0.1f, 0.1f, 0.1f, 0.1f);
+            tween.SetTargetAlpha(0.1f, 0.1f);
+            tween.SetTargetPos(0.1f, 0.1f);
             Run(tween, 30);
-            Assert.Equal(1.2f, obj.transform.localScale.x);
-            Assert.Equal(0.3f, obj.GetComponent<CanvasGroup>().alpha);
-            Assert.Equal(13.7f, obj.transform.localPosition.x);
-            Assert.Equal(-41.1f, obj.transform.localPosition.y);
+            Assert.Equal(0.1f, obj.transform.localScale.x);
+            Assert.Equal(0.1f, obj.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(0.1f, obj.transform.localPosition.x);
+            Assert.Equal(0.1f, obj.transform.localPosition.y);
         }
     }
 

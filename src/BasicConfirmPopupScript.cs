@@ -155,8 +155,8 @@ public class BasicConfirmPopupScript : MonoBehaviour
 	{
 		gameObject.SetActive(false);
 		gameObject.transform.SetParent(AssetManager.GetInstance().gameObject.transform);
-		// Adds to the pool without a Contains check, so hiding the same popup twice puts it in the
-		// pool twice.
+		// Leaves actives as it enters the pool, so a later Cleanup does not pool it twice.
+		actives.Remove(this);
 		pool.Add(this);
 	}
 

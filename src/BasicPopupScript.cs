@@ -156,13 +156,15 @@ public class BasicPopupScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Always deactivates; reparenting and pooling happen only when bReturnToPool is set.
+	/// Always deactivates; reparenting, leaving actives and pooling happen only when bReturnToPool
+	/// is set.
 	/// </summary>
 	public virtual void HideUI()
 	{
 		gameObject.SetActive(false);
 		if(bReturnToPool)
 		{
+			actives.Remove(this);
 			gameObject.transform.SetParent(AssetManager.GetInstance().gameObject.transform);
 			pool.Add(this);
 		}

@@ -53,6 +53,7 @@ public class CoinScript : MonoBehaviour {
 	public void HideUI() {
 		gameObject.SetActive(false);
 		gameObject.transform.SetParent(AssetManager.GetInstance().gameObject.transform);
+		actives.Remove(this);
 		if(!pool.Contains(this)) pool.Add(this);
 	}
 	

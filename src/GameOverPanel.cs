@@ -50,8 +50,7 @@ public class GameOverPanel : MonoBehaviour {
 	// ======================================================================= //	
 	
 	void Awake(){
-		// Awake runs before MainThread.Start creates the ad handler, so this can capture null if
-		// the panel wakes in the first scene. The reference is not refreshed later.
+		// Awake can run before MainThread.Start creates the ad handler, so Show fetches it again.
 		videoAdHandler = MainThread.GetInstance().GetVideoAdHandler();
 		tweenHandler = new TweenHandler(gameObject);
 		againButtonTweenHandler = new TweenHandler(againButton);
@@ -93,6 +92,7 @@ public class GameOverPanel : MonoBehaviour {
 		gamesPlayed++;
 	
 		onShowCounter = 0.0f;
+		videoAdHandler = MainThread.GetInstance().GetVideoAdHandler();
 		
 		gameObject.SetActive(true);
 		

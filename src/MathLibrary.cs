@@ -40,8 +40,7 @@ public class MathLibrary
             max = tempMin;
         }
 
-        // The result is always min plus a whole number, even for fractional bounds.
-        return min + MathLibrary.randGen.Next() % (Math.Abs(min - max) + 1);
+        return min + (float) MathLibrary.randGen.NextDouble() * (max - min);
     }
 
     ////////////////////////////////////

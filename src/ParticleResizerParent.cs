@@ -6,7 +6,7 @@ public class ParticleResizerParent : MonoBehaviour
 	private ArrayList children = new ArrayList();
 
 	/// <summary>
-	/// Children are never removed; destroyed children stay in the list.
+	/// Destroyed children are dropped from the list at the next Resize.
 	/// </summary>
 	public void AddChild(ParticleResizer child)
 	{
@@ -19,6 +19,11 @@ public class ParticleResizerParent : MonoBehaviour
 		for (int i=0; i < this.children.Count; ++i)
 		{
 			ParticleResizer child = (ParticleResizer) this.children[i];
+			if (child == null)
+			{
+				this.children.RemoveAt(i--);
+				continue;
+			}
 			child.Resize();
 		}
 	}

@@ -149,13 +149,14 @@ public class Target : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Overrides the start point after Init has picked one; the position already set by Init is not
-	/// moved.
+	/// Overrides the start point after Init has picked one, and moves the position Init set by
+	/// the same offset.
 	/// </summary>
 	public void Init(int movement, int startX, int startY)
 	{
 		Init(movement);
 
+		tweenHandler.DisplacePos(startX - this.startX, startY - this.startY);
 		this.startX = startX;
 		this.startY = startY;
 	}

@@ -66,6 +66,8 @@ public class VideoAdHandlerChartboost
         // If ads are not loaded, call onAdNotLoaded
         if (!IsLoaded())
         {
+            // Reported here at once, so a later failed cache request does not report it again.
+            this.onAdNotLoaded = null;
             if (onAdNotLoaded != null)
             {
                 onAdNotLoaded.Invoke();
@@ -87,18 +89,23 @@ public class VideoAdHandlerChartboost
     /// <param name="error">Error.</param>
     private void didFailToLoadRewardedVideo(CBLocation location, CBImpressionError error)
     {
-        // A failed load reports not-loaded to the last caller and allows a fresh cache request.
+        // A failed load reports not-loaded once to the waiting caller and allows a fresh cache
+        // request.
         bNeedsCache = true;
-        if (onAdNotLoaded != null)
+        VideoAdHandler.OnAdNotLoaded callback = onAdNotLoaded;
+        onAdNotLoaded = null;
+        if (callback != null)
         {
-            onAdNotLoaded.Invoke();
+            callback.Invoke();
         }
     }
 
     private void didDismissRewardedVideo(CBLocation location)
     {
-        // A dismissed ad is used up, so the next IsLoaded must request another.
+        // A dismissed ad is used up, so the next IsLoaded must request another, and its caller
+        // waits for no failure report.
         bNeedsCache = true;
+        onAdNotLoaded = null;
     }
 
     private void didCloseRewardedVideo(CBLocation location)

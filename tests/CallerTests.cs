@@ -112,6 +112,14 @@ public class CallerTests
             Assert.Contains(confirm, BasicConfirmPopupScript.pool.Cast<BasicConfirmPopupScript>());
         }
         Assert.Equal(new[] { "confirm", "decline", "cancel" }, said);
+
+        // popups closed by their buttons are not pooled again by Cleanup
+        BasicPopupScript.Cleanup();
+        BasicConfirmPopupScript.Cleanup();
+        Assert.NotSame(BasicPopupScript.GetInstance(), BasicPopupScript.GetInstance());
+        Assert.NotSame(BasicConfirmPopupScript.GetInstance(), BasicConfirmPopupScript.GetInstance());
+        BasicPopupScript.Cleanup();
+        BasicConfirmPopupScript.Cleanup();
     }
 
     [Fact]
@@ -127,6 +135,19 @@ public class CallerTests
             World.Run(0.3f);
             Assert.False(confirm.gameObject.activeSelf);
         }
+    }
+
+    [Fact]
+    public void TargetInitStartsAtTheGivenStartPoint()
+    {
+        World.Run(0.02f);
+        Target target = UnityEngine.Object.Instantiate(AssetManager.GetInstance().targetPrefab);
+        target.gameObject.SetActive(true);
+        target.Init(0, 30, 40);
+        Assert.Equal(new Vector3(30, 40, 0), target.transform.localPosition);
+        target.Init(1, 30, 40);
+        Assert.Equal(40f, target.transform.localPosition.y, 0.001f);
+        Assert.Equal(120f, Math.Abs(target.transform.localPosition.x - 30), 0.001f);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class PlayerTests
     }
 
     /// <summary>Shoots every second until the round has surely ended, then taps the ad offer.</summary>
-    static string Round(int shots = 12) => string.Concat(Enumerable.Repeat("tap TapArea\nwait 1\n", shots)) + "wait 1\ntap ShowAdButton\nlook\n";
+    static string Round(int shots = 30) => string.Concat(Enumerable.Repeat("tap TapArea\nwait 1\n", shots)) + "wait 1\ntap ShowAdButton\nlook\n";
 
     [Fact]
     public void Job01_StartLoadsProgressThenMainSceneAndPlaysMusic()
@@ -108,10 +108,10 @@ public class PlayerTests
     public void GameOverButtonsIgnoreTapsForOneAndAHalfSeconds()
     {
         // each shot misses or hits within 0.5 s, so Again is tapped 0.1 s after any game over
-        string shots = string.Concat(Enumerable.Repeat("tap TapArea\nwait 0.6\ntap AgainButton\nlook\n", 15));
+        string shots = string.Concat(Enumerable.Repeat("tap TapArea\nwait 0.6\ntap AgainButton\nlook\n", 30));
         List<string> screens = Screens(Play(NewDir(), START + shots));
         int over = screens.FindIndex(s => s.Contains("AgainButton (button)"));
-        Assert.True(over >= 0 && over < 12);
+        Assert.True(over >= 0 && over < 27);
         // taps at 0.1 s, 0.8 s and 1.4 s after the game over are ignored, the one at 2 s is taken
         Assert.Contains("AgainButton (button)", screens[over + 2]);
         Assert.Contains("PlayButton (button)", screens[over + 3]);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -227,14 +228,17 @@ public class MathLibraryTests
     public void RandomizeStaysInTheInclusiveRangeWhicheverWayTheBoundsCome()
     {
         var seen = new bool[3];
+        var floats = new HashSet<float>();
         for (int i = 0; i < 300; i++)
         {
             int n = MathLibrary.Randomize(5, 3);
             seen[n - 3] = true;
-            float f = MathLibrary.Randomize(2.5f, 0.5f);
-            Assert.Contains(f, new[] { 0.5f, 1.5f, 2.5f });
+            float f = MathLibrary.Randomize(0.75f, 0.25f);
+            Assert.InRange(f, 0.25f, 0.75f);
+            floats.Add(f);
         }
         Assert.All(seen, Assert.True);
+        Assert.True(floats.Count > 10);
     }
 
     [Fact]

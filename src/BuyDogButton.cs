@@ -82,7 +82,7 @@ public class BuyDogButton : MonoBehaviour {
 	
 	private static BuyDogButton MakeInstance() {
 		AssetManager assetManager = AssetManager.GetInstance();
-		GameObject obj = (GameObject) Instantiate(assetManager.buyDogButtonPrefab.gameObject);
+		GameObject obj = Instantiate(assetManager.buyDogButtonPrefab.gameObject);
 		BuyDogButton button = obj.GetComponent<BuyDogButton>();
 		button.OnCreate();
 		

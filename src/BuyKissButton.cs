@@ -30,7 +30,6 @@ public class BuyKissButton : MonoBehaviour {
 	
 	public void SetData(int kissID) {
 		this.kissID = kissID;
-		AssetManager assetManager = AssetManager.GetInstance();
 		Sprite kissFaceSprite = DogDB.GetKissFace(kissID);
 		kissFace.sprite = kissFaceSprite;
 		watermarkKiss.sprite = kissFaceSprite;
@@ -74,7 +73,7 @@ public class BuyKissButton : MonoBehaviour {
 	
 	private static BuyKissButton MakeInstance() {
 		AssetManager assetManager = AssetManager.GetInstance();
-		GameObject obj = (GameObject) Instantiate(assetManager.buyKissButtonPrefab.gameObject);
+		GameObject obj = Instantiate(assetManager.buyKissButtonPrefab.gameObject);
 		BuyKissButton button = obj.GetComponent<BuyKissButton>();
 		button.OnCreate();
 		

@@ -28,7 +28,6 @@ public class BuyThemeButton : MonoBehaviour {
 	
 	public void SetData(int themeID) {
 		this.themeID = themeID;
-		AssetManager assetManager = AssetManager.GetInstance();
 		Sprite themeFaceSprite = DogDB.GetThemeFace(themeID);
 		themeFace.sprite = themeFaceSprite;
 	}
@@ -59,7 +58,7 @@ public class BuyThemeButton : MonoBehaviour {
 	
 	private static BuyThemeButton MakeInstance() {
 		AssetManager assetManager = AssetManager.GetInstance();
-		GameObject obj = (GameObject) Instantiate(assetManager.buyThemeButtonPrefab.gameObject);
+		GameObject obj = Instantiate(assetManager.buyThemeButtonPrefab.gameObject);
 		BuyThemeButton button = obj.GetComponent<BuyThemeButton>();
 		button.OnCreate();
 		

@@ -69,7 +69,7 @@ public class CoinScript : MonoBehaviour {
 	
 	public static CoinScript MakeInstance() {
 		AssetManager assetManager = AssetManager.GetInstance();
-		GameObject obj = (GameObject) Instantiate(assetManager.coinPrefab.gameObject);
+		GameObject obj = Instantiate(assetManager.coinPrefab.gameObject);
 		CoinScript coin = obj.GetComponent<CoinScript>();
 		coin.OnCreate();
 		

@@ -106,15 +106,15 @@ public class ItemDropScript : MonoBehaviour
 
     public static ItemDropScript MakeInstance()
     {
-        AssetManager mainThread = AssetManager.GetInstance();
+        AssetManager assetManager = AssetManager.GetInstance();
 
-        GameObject newObject = (GameObject)Instantiate(mainThread.itemDropPrefab.gameObject);
+        GameObject newObject = Instantiate(assetManager.itemDropPrefab.gameObject);
         ItemDropScript script = newObject.GetComponent<ItemDropScript>();
 
         script.OnCreate();
 
         script.gameObject.SetActive(false);
-        script.gameObject.transform.SetParent(mainThread.gameObject.transform);
+        script.gameObject.transform.SetParent(assetManager.gameObject.transform);
 
         return script;
     }

@@ -88,7 +88,7 @@ public class MainThread : MonoBehaviour {
 			foreach (KeyValuePair<string, JSONNode> node in data){
 				// Add throws on a duplicate key. Clear() beforehand makes a reload replace the
 				// earlier contents instead of colliding with them.
-				bestScores.Add(int.Parse(node.Key), (int)node.Value.AsInt);
+				bestScores.Add(int.Parse(node.Key), node.Value.AsInt);
 			}
     	}    
 		
@@ -99,7 +99,7 @@ public class MainThread : MonoBehaviour {
 		    	
 			foreach (KeyValuePair<string, JSONNode> node in data){
 			
-				unlockedDogs.Add(int.Parse(node.Key), (int)node.Value.AsInt);
+				unlockedDogs.Add(int.Parse(node.Key), node.Value.AsInt);
 			}
     	}
     	// With no saved dogs, dogs 1 to 3 start unlocked and enabled. An empty list is never kept,
@@ -116,7 +116,7 @@ public class MainThread : MonoBehaviour {
     		var data = JSONNode.Parse(dataStr).AsObject;
 		    	
 			foreach (KeyValuePair<string, JSONNode> node in data){
-				unlockedKisses.Add(int.Parse(node.Key), (int)node.Value.AsInt);
+				unlockedKisses.Add(int.Parse(node.Key), node.Value.AsInt);
 			}
     	}
     	if(unlockedKisses.Count < 1){

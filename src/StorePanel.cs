@@ -73,7 +73,7 @@ public class StorePanel : MonoBehaviour
 			buyDogButton.gameObject.transform.localPosition = new Vector2
 			(
 				BUY_BUTTON_START_X + (BUY_BUTTON_INTERVAL_X * (index % 2)),
-				BUY_BUTTON_START_Y + (BUY_BUTTON_INTERVAL_Y * (int)(index / 2))
+				BUY_BUTTON_START_Y + (BUY_BUTTON_INTERVAL_Y * (index / 2))
 			);
 			buyDogButtons.Add(buyDogButton);
 		}
@@ -97,7 +97,7 @@ public class StorePanel : MonoBehaviour
 			buyKissButton.gameObject.transform.localPosition = new Vector2
 			(
 				BUY_BUTTON_START_X + (BUY_BUTTON_INTERVAL_X * (index % 2)),
-				BUY_BUTTON_START_Y + (BUY_BUTTON_INTERVAL_Y * (int)(index / 2))
+				BUY_BUTTON_START_Y + (BUY_BUTTON_INTERVAL_Y * (index / 2))
 			);
 			buyKissButtons.Add(buyKissButton);
 		}
@@ -124,7 +124,7 @@ public class StorePanel : MonoBehaviour
 			buyThemeButton.gameObject.transform.localPosition = new Vector2
 			(
 				BUY_BUTTON_START_X + (BUY_BUTTON_INTERVAL_X * (index % 2)),
-				BUY_BUTTON_START_Y + (BUY_BUTTON_INTERVAL_Y * (int)(index / 2))
+				BUY_BUTTON_START_Y + (BUY_BUTTON_INTERVAL_Y * (index / 2))
 			);
 			buyThemeButtons.Add(buyThemeButton);
 		}
@@ -142,9 +142,9 @@ public class StorePanel : MonoBehaviour
 		Refresh();
 
 		if(GameDataScript.BGM_ENABLED)
-			soundSettingText.text = "Sounds: " + "ON";
+			soundSettingText.text = "Sounds: ON";
 		else
-			soundSettingText.text = "Sounds: " + "OFF";
+			soundSettingText.text = "Sounds: OFF";
 
 		topBar.color = ShootStage.THEME_COLOR_SHADOW;
 		coinCounterBg.color = ShootStage.THEME_COLOR_BUTTON;

@@ -30,7 +30,7 @@ public class VideoAdHandler
     {
         // Counter cycles 1,2,3,4,0 with adRotation 5, so every fifth call tries Chartboost first
         // and the other four try Unity Ads.
-        counter = ++counter % adRotation;
+        counter = (counter + 1) % adRotation;
         switch (counter)
         {
             case 0:

@@ -110,7 +110,7 @@ public class GameOverPanel : MonoBehaviour {
 			showAdButtonTweenHandler.SetAlpha(0.0f);
 			showAdButtonTweenHandler.SetTargetAlpha(1.0f, 0.5f);
 			showAdButtonTweenHandler.moveDuration = 0.5f;
-			showAdButtonTweenHandler.transition = 3;
+			showAdButtonTweenHandler.transition = (int) TweenHandler.TweenTransition.SMOOTHSTOP2;
 			// The button snaps to its original position, is offset, then tweens back, so the
 			// slide-in starts from the same place on every showing.
 			showAdButtonTweenHandler.SetToOrigPos();
@@ -127,7 +127,7 @@ public class GameOverPanel : MonoBehaviour {
 		againButtonTweenHandler.SetAlpha(0.0f);
 		againButtonTweenHandler.SetTargetAlpha(1.0f, 0.5f);
 		againButtonTweenHandler.moveDuration = 0.5f;
-		againButtonTweenHandler.transition = 3;
+		againButtonTweenHandler.transition = (int) TweenHandler.TweenTransition.SMOOTHSTOP2;
 		againButtonTweenHandler.SetToOrigPos();
 		// Each button slides in from its own side: again from below, leaderboard from the right,
 		// share from the left. The ad button comes from above.
@@ -138,7 +138,7 @@ public class GameOverPanel : MonoBehaviour {
 		leaderboardButtonTweenHandler.SetAlpha(0.0f);
 		leaderboardButtonTweenHandler.SetTargetAlpha(1.0f, 0.5f);
 		leaderboardButtonTweenHandler.moveDuration = 0.5f;
-		leaderboardButtonTweenHandler.transition = 3;
+		leaderboardButtonTweenHandler.transition = (int) TweenHandler.TweenTransition.SMOOTHSTOP2;
 		leaderboardButtonTweenHandler.SetToOrigPos();
 		leaderboardButtonTweenHandler.DisplacePos(100.0f, 0.0f);
 		leaderboardButtonTweenHandler.GoToOrigPos();
@@ -147,7 +147,7 @@ public class GameOverPanel : MonoBehaviour {
 		shareButtonTweenHandler.SetAlpha(0.0f);
 		shareButtonTweenHandler.SetTargetAlpha(1.0f, 0.5f);
 		shareButtonTweenHandler.moveDuration = 0.5f;
-		shareButtonTweenHandler.transition = 3;
+		shareButtonTweenHandler.transition = (int) TweenHandler.TweenTransition.SMOOTHSTOP2;
 		shareButtonTweenHandler.SetToOrigPos();
 		shareButtonTweenHandler.DisplacePos(-100.0f, 0.0f);
 		shareButtonTweenHandler.GoToOrigPos();

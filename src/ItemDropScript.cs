@@ -59,7 +59,7 @@ public class ItemDropScript : MonoBehaviour
         this.tweenHandler.SetScale(1.0f, 1.0f, 1.0f);
         this.tweenHandler.SetTargetPos(posX, posY + 50.0f);
         this.tweenHandler.moveDuration = 0.25f;
-        this.tweenHandler.transition = 2;
+        this.tweenHandler.transition = (int)TweenHandler.TweenTransition.SMOOTHSTART2;
         // Chains into FadeOut once the rise completes.
         this.tweenHandler.onCompleteCallback = this.FadeOut;
 

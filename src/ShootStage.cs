@@ -285,12 +285,12 @@ public class ShootStage : MonoBehaviour {
 		target.transform.SetParent(gameObject.transform);
 		targets.Add(target);
 		
-		// Only the first target of a game gets Init(0). All later ones get Init(1).
+		// Only the first target of a game stands still. All later ones swing from side to side.
 		if(spawnCounter == 1){
-			target.Init(0);
+			target.Init(Target.MOVEMENT_START);
 		}
 		else{
-			target.Init(1);
+			target.Init(Target.MOVEMENT_LINE);
 		}
 		
 		target.Spawn();

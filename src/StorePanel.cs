@@ -53,9 +53,8 @@ public class StorePanel : MonoBehaviour
 
 		//Create a buy dog button for each dog in DogDB
 		buyDogButtons = new List<BuyDogButton>();
-		// The dog count of 22 is fixed here, so dog IDs run 1 to 22; DogDB must hold data for each
-		// of them.
-		for(int index = 0; index < 22; index++)
+		// Dog IDs run 1 to DogDB.TOTAL_DOGS; DogDB must hold data for each of them.
+		for(int index = 0; index < DogDB.TOTAL_DOGS; index++)
 		{
 			int dogID = index + 1;
 
@@ -83,13 +82,13 @@ public class StorePanel : MonoBehaviour
 
 		//Create a buy kiss button for each kiss
 		buyKissButtons = new List<BuyKissButton>();
-		for(int index = 0; index < 12; index++)
+		for(int index = 0; index < BuyKissButton.TOTAL_KISSES; index++)
 		{
-			int targetID = index + 1;
+			int kissID = index + 1;
 
 			BuyKissButton buyKissButton = BuyKissButton.GetInstance();
 			buyKissButton.storePanel = this;
-			buyKissButton.SetData(targetID);
+			buyKissButton.SetData(kissID);
 			buyKissButton.SetState(true, true);
 			buyKissButton.gameObject.transform.SetParent(buyKissesScrollCanvas.transform);
 			buyKissButton.gameObject.SetActive(true);
@@ -110,13 +109,13 @@ public class StorePanel : MonoBehaviour
 
 		//Create a buy theme button for each theme
 		buyThemeButtons = new List<BuyThemeButton>();
-		for(int index = 0; index < 6; index++)
+		for(int index = 0; index < BuyThemeButton.TOTAL_THEMES; index++)
 		{
-			int targetID = index + 1;
+			int themeID = index + 1;
 
 			BuyThemeButton buyThemeButton = BuyThemeButton.GetInstance();
 			buyThemeButton.storePanel = this;
-			buyThemeButton.SetData(targetID);
+			buyThemeButton.SetData(themeID);
 			buyThemeButton.SetState(true);
 			buyThemeButton.gameObject.transform.SetParent(buyThemesScrollCanvas.transform);
 			buyThemeButton.gameObject.SetActive(true);

@@ -34,7 +34,7 @@ public class Target : MonoBehaviour
 	private TweenHandler tweenHandler;
 	private bool bAlive = true;
 	private float startX;
-	private float startY = 70;
+	private float startY = START_POS_Y;
 	private float moveSpeed = 1f;
 	private int movement;
 	private int moveCounter;
@@ -65,9 +65,9 @@ public class Target : MonoBehaviour
 		switch(movement)
 		{
 		// Stationary targets still re-register Move as callback, so no new tween is started.
-		case 0:
+		case MOVEMENT_START:
 			break;
-		case 1:
+		case MOVEMENT_LINE:
 			tweenHandler.transition = TweenTransition.EaseInOut;
 			tweenHandler.moveDuration = moveSpeed;
 			// Alternates ends of the swing: even counts head to startX + 120, odd counts to startX
@@ -102,12 +102,12 @@ public class Target : MonoBehaviour
 
 		switch(movement)
 		{
-		case 0:
+		case MOVEMENT_START:
 			startX = 0;
 			startY = START_POS_Y;
 			tweenHandler.SetPos(startX, startY);
 			break;
-		case 1:
+		case MOVEMENT_LINE:
 			// Randomize(5, 25) / 10 gives a leg duration of 0.5 to 2.5 seconds.
 			moveSpeed = MathLibrary.Randomize(5f, 25f) / 10f;
 			startX = 0f;

@@ -138,7 +138,7 @@ public class BuyKissButton : MonoBehaviour {
 				SetState(true, true);
 			}
 		} else { // otherwise buy first
-			// The price is written inline and matches DogBuyButton.DOG_COST, so changing one price
+			// The price is written inline and matches BuyDogButton.DOG_COST, so changing one price
 			// does not change the other.
 			if(mainThread.GetCoins() >= 200) {
 				AssetManager.PlayBuySFX();

@@ -194,12 +194,12 @@ public class GameDataScript : MonoBehaviour
 
     public static void SendEmail(string email, string subject, string body)
     {
-        subject = EsapeURL(subject);
-        body = EsapeURL(body);
+        subject = EscapeURL(subject);
+        body = EscapeURL(body);
         Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
     }
 
-    private static string EsapeURL(string url)
+    private static string EscapeURL(string url)
     {
         // EscapeURL encodes spaces as '+', which mail clients show literally in a mailto link;
         // '%20' is used instead.

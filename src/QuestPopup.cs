@@ -33,7 +33,7 @@ public class QuestPopup : BasicPopupScript {
 	/// Skips still allowed before the next claim. Each ad skip takes one, and a claim restores
 	/// both.
 	/// </summary>
-	private int limit = 2;
+	private int skipsLeft = 2;
 
 	// ======================================================================= //
 	// ------------------------  INITIALIZATION  ----------------------------- //
@@ -79,7 +79,7 @@ public class QuestPopup : BasicPopupScript {
 		// Otherwise it shows a dimmed claim button, which OnClaim rejects.
 		if(mainThread.GetQuestProgress() < mainThread.GetQuestMax()){
 			VideoAdHandler videoAdHandler = mainThread.GetVideoAdHandler();
-			if(videoAdHandler.IsLoaded() && limit > 0){
+			if(videoAdHandler.IsLoaded() && skipsLeft > 0){
 				claimButton.SetActive(false);
 				skipButton.SetActive(true);
 			}
@@ -101,7 +101,7 @@ public class QuestPopup : BasicPopupScript {
 		if(mainThread.GetQuestProgress() < mainThread.GetQuestMax())
 			return;
 			
-		limit = 2;
+		skipsLeft = 2;
 		
 		// The reward is read before UpdateQuestID changes questID, because reading it afterwards
 		// would pay the next quest's reward.
@@ -135,7 +135,7 @@ public class QuestPopup : BasicPopupScript {
 			BGMManager.GetInstance().Unpause();
 		}
 		
-		limit--;
+		skipsLeft--;
 		
 		AssetManager.PlayShootSFX();
 	

@@ -81,7 +81,7 @@ sealed class Server : IDisposable
 public class CallerTests
 {
     [Fact]
-    public void Job12_PopupsReachTheirCallbacksAndGoBackToThePool()
+    public void PopupsReachTheirCallbacksAndGoBackToThePool()
     {
         World.Run(0.02f);
         BasicPopupScript.InitPool();
@@ -151,7 +151,7 @@ public class CallerTests
     }
 
     [Fact]
-    public void Job13_DropdownListsItemsAndSelectsWithItsCallback()
+    public void DropdownListsItemsAndSelectsWithItsCallback()
     {
         World.Run(0.02f);
         var root = new GameObject("Dropdown");
@@ -201,7 +201,7 @@ public class CallerTests
     }
 
     [Fact]
-    public void Job14_GetSendsAQueryAndPostAFormToTheirSuccessCallbacks()
+    public void GetSendsAQueryAndPostAFormToTheirSuccessCallbacks()
     {
         World.Run(0.02f);
         using var server = new Server();
@@ -248,7 +248,7 @@ public class CallerTests
     }
 
     [Fact]
-    public void Job15_LocalStorageCheckLoadsDataOrCallsTheFailCallback()
+    public void LocalStorageCheckLoadsDataOrCallsTheFailCallback()
     {
         World.Run(0.02f);
         GameDataScript gameData = GameDataScript.GetInstance();
@@ -267,7 +267,7 @@ public class CallerTests
     }
 
     [Fact]
-    public void Job16_FpsDisplayFontFilteringParticleResizingAndBulge()
+    public void FpsDisplayFontFilteringParticleResizingAndBulge()
     {
         World.Run(4f);
         Assert.Equal(new[] { "20.0 ms (50 fps)" }, Engine.labels);

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text;
 using Xunit;
 
-/// <summary>Jobs 1-11, played as a player plays them: the built example in a child process.</summary>
+/// <summary>The game played as a player plays it: the built example in a child process.</summary>
 public class PlayerTests
 {
     const string START = "wait 3.1\n";
@@ -58,7 +58,7 @@ public class PlayerTests
     static string Round(int shots = 30) => string.Concat(Enumerable.Repeat("tap TapArea\nwait 1\n", shots)) + "wait 1\ntap ShowAdButton\nlook\n";
 
     [Fact]
-    public void Job01_StartLoadsProgressThenMainSceneAndPlaysMusic()
+    public void StartLoadsProgressThenMainSceneAndPlaysMusic()
     {
         string dir = NewDir("{\"c\":\"42\"}");
         string output = Play(dir, "wait 2.9\nlook\nwait 0.2\nlook\n");
@@ -70,7 +70,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job02_ARoundScoresHitsStarDogsAndEndsOnAMiss()
+    public void ARoundScoresHitsStarDogsAndEndsOnAMiss()
     {
         string rounds = string.Concat(Enumerable.Repeat(string.Concat(Enumerable.Repeat("tap TapArea\nwait 1\nlook\n", 12)) + "wait 1\ntap AgainButton\n", 20));
         string output = Play(NewDir(), START + "tap TapArea\nwait 0.5\nlook\n" + rounds);
@@ -91,7 +91,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job03_GameOverShowsTheBestScoreAndAgainSaves()
+    public void GameOverShowsTheBestScoreAndAgainSaves()
     {
         string dir = NewDir("{\"bs\":\"{\\\"0\\\":\\\"1\\\"}\"}");
         string output = Play(dir, START + Round() + "wait 1\ntap AgainButton\nlook\n");
@@ -118,7 +118,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job04_RewardedVideoFromTheThirdGameOverInRotation()
+    public void RewardedVideoFromTheThirdGameOverInRotation()
     {
         string dir = NewDir();
         string output = Play(dir, START + string.Concat(Enumerable.Repeat(Round() + "wait 1\ntap AgainButton\n", 15)));
@@ -133,7 +133,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job05_QuestProgressClaimAndAtMostTwoSkips()
+    public void QuestProgressClaimAndAtMostTwoSkips()
     {
         string dir = NewDir("{\"c\":\"10\",\"qid\":\"0\",\"qp\":\"14\",\"qm\":\"15\"}");
         string commands = START + "look\ntap TapArea\nwait 0.5\nlook\n" + Round() + "wait 1\ntap AgainButton\nlook\n"
@@ -162,7 +162,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job06_BuyDogsForTwoHundredAndOnlyEnabledDogsAppear()
+    public void BuyDogsForTwoHundredAndOnlyEnabledDogsAppear()
     {
         string dir = NewDir("{\"c\":\"250\"}");
         string output = Play(dir, START + "tap ShopButton\nlook\ntap BuyDogButton(Clone) 4\nlook\ntap BuyDogButton(Clone) 5\nlook\n"
@@ -184,7 +184,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job07_BuyAndSelectKissesForTheBullet()
+    public void BuyAndSelectKissesForTheBullet()
     {
         string output = Play(NewDir("{\"c\":\"200\"}"), START + "tap ShopButton\ntap KissesTab\ntap BuyKissButton(Clone) 2\nlook\ntap BackButton\nlook\n"
             + "tap ShopButton\ntap KissesTab\ntap BuyKissButton(Clone) 1\ntap BuyKissButton(Clone) 3\nlook\ntap BackButton\nlook\n");
@@ -197,7 +197,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job08_ThemesChangeTheBackgroundAndAreKept()
+    public void ThemesChangeTheBackgroundAndAreKept()
     {
         string dir = NewDir();
         Assert.Contains("Background: [theme1]", Play(dir, START + "look\n"));
@@ -206,7 +206,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job09_StoreTabsShowTheirListsAndBackReturnsToTheTitle()
+    public void StoreTabsShowTheirListsAndBackReturnsToTheTitle()
     {
         List<string> s = Screens(Play(NewDir(), START + "tap ShopButton\nlook\ntap KissesTab\nlook\ntap ThemesTab\nlook\ntap DogsTab\nlook\ntap BackButton\nlook\n"));
         string[] lists = { "BuyDogButton", "BuyKissButton", "BuyThemeButton" };
@@ -223,7 +223,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job10_SoundToggleSilencesMusicAndEffectsAndIsKept()
+    public void SoundToggleSilencesMusicAndEffectsAndIsKept()
     {
         string dir = NewDir();
         string off = Play(dir, START + "tap ShopButton\ntap SoundButton\nlook\ntap KissesTab\n");
@@ -240,7 +240,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void Job11_LinksOpenTheirUrls()
+    public void LinksOpenTheirUrls()
     {
         string output = Play(NewDir(), START + "tap RateButton\ntap ShopButton\ntap MoreGamesButton\ntap PrivacyButton\ntap CreditsButton\n");
         Assert.Equal(new[]
